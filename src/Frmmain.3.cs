@@ -520,7 +520,7 @@ namespace Client
                     }
                     if (CurSerialPort.IsOpen)
                     {
-                        ReadInput_WithLog(Convert.ToByte(txtaddr.Text), 0, Convert.ToUInt16(data.Length));
+                        data = ReadInput_WithLog(Convert.ToByte(txtaddr.Text), 0, Convert.ToUInt16(data.Length));
                     }
                     ShowAI(data);
 

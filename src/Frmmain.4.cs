@@ -7,11 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using App;
 using System.Media;
-using QuasaRix.STL.Utility;
-using DevExpress.XtraEditors;
-using QuasaRix;
 
 namespace Client
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.IO.Ports;
 using System.Reflection;
 using System.Resources;
@@ -33,6 +34,48 @@ namespace Client
 {
     public partial class Frmmain : Form
     {
+        //串口和Modbus主站
+        private SerialPort CurSerialPort = new SerialPort();
+        private ModbusSerialMaster master;
+        // Taken around every master call of the polling loop and of the *_WithLog methods.
+        private Mutex mut = new Mutex();
+        //轮询结果，由定时器显示
+        private bool[] doval;
+        private bool[] dival;
+        private ushort[] aival;
+        private int comm_cnt = 0;
+        private int err_cnt = 0;
+        private string errmsg = "";
+        private int rx_line = 0;
+        private Size beforedialog;
+        //config.json中的寄存器地址
+        private UInt16 mqtt_addr, mqtt_port, mqtt_name, mqtt_pass, mqtt_key, mqtt_sub, mqtt_pub, mqtt_len, node_addr, logic_addr;
+        //AI转换公式
+        private string[] aistr = new string[4];
+        //硬件型号列表
+        private List<string> namelist = new List<string>();
+        private List<string> dolist = new List<string>();
+        private List<string> ailist = new List<string>();
+        private List<string> dilist = new List<string>();
+        private List<string> aolist = new List<string>();
+        private List<bool> netlist = new List<bool>();
+        // CRC-16/Modbus table, reflected polynomial 0xA001: entry n is the CRC of the byte n.
+        private static readonly ushort[] ccitt_table = Enumerable.Range(0, 256).Select(n =>
+        {
+            int crc = n;
+            for (int bit = 0; bit < 8; bit++)
+            {
+                crc = ((crc & 1) != 0) ? (crc >> 1) ^ 0xA001 : crc >> 1;
+            }
+            return (ushort)crc;
+        }).ToArray();
+
+        public Frmmain()
+        {
+            InitializeComponent();
+            master = ModbusSerialMaster.CreateRtu(CurSerialPort);
+        }
+
         /// <summary>
         /// 获取JSON参数
         /// </summary>
@@ -128,6 +171,19 @@ namespace Client
             }
             catch (Exception ex)
             { MessageBox.Show(ex.Message); }
+        }
+
+        /// <summary>
+        /// 保存JSON参数: the settings a user changes in the window; every other key stays.
+        /// </summary>
+        public void WriteJsonParam()
+        {
+            JObject jsonn = JObject.Parse(File.ReadAllText("config.json"));
+            jsonn["com"] = cbxPortNum.Text.Trim();
+            jsonn["baudl"] = cbxBaudRate.Text;
+            jsonn["addr"] = txtaddr.Text;
+            jsonn["model"] = comboBox_model.Text;
+            File.WriteAllText("config.json", jsonn.ToString());
         }
 
         /// <summary>
@@ -610,7 +666,7 @@ namespace Client
         /// <param name="slen"></param>
         /// <param name="holddata"></param>
         /// <param name="coildata"></param>
-        private void Log_Process(string rxtx,byte id, byte func, ushort saddr, ushort slen, UInt16[] holddata, bool[] coildata)
+        private void Log_Process(string rxtx,byte id, byte func, ushort saddr, ushort slen, UInt16[] holddata = null, bool[] coildata = null)
         {
             // Fixed 256-byte buffer; data long enough to push cIndex past it throws
             // IndexOutOfRangeException.
@@ -698,12 +754,15 @@ namespace Client
                         str += string.Format("{0:X2} ", saddr & 0XFF);
                         str += string.Format("{0:X2} ", (slen >> 8) & 0XFF);
                         str += string.Format("{0:X2} ", slen & 0XFF);
+                        // Byte count is two per register.
+                        str += string.Format("{0:X2} ", (slen * 2) & 0XFF);
                         str += U16ArraytoString(holddata);
 
                         buff[cIndex++] = Convert.ToByte((saddr >> 8) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((saddr) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((slen >> 8) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((slen) & 0XFF);
+                        buff[cIndex++] = Convert.ToByte((slen * 2) & 0XFF);
                         for (int i = 0; i < holddata.Length; i++)
                         {
                             // Each register is sent high byte first, two bytes per value.
@@ -759,12 +818,9 @@ namespace Client
                         str += string.Format("{0:X2} ", saddr & 0XFF);
                         str += string.Format("{0:X2} ", (slen >> 8) & 0XFF);
                         str += string.Format("{0:X2} ", slen & 0XFF);
-                        byte[] coilbytes = boolarray2bytearray(coildata);
-                        str += byteArraytoString(coilbytes);
 
-                        // Only address and quantity go into buff here, so the CRC is taken over
-                        // the reply header alone. The coil bytes added to the text above are not
-                        // part of it.
+                        // A function-15 reply holds only address and quantity, so the CRC is
+                        // taken over that header alone.
                         buff[cIndex++] = Convert.ToByte((saddr >> 8) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((saddr) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((slen >> 8) & 0XFF);

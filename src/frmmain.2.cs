@@ -56,7 +56,7 @@ namespace Client
             {
                 Log_Process("TX", id, 0x04, saddr, len);
                 mut.WaitOne();
-                ushort[] rst = master.ReadInputRegisters(Convert.ToByte(txtaddr.Text), saddr, len);
+                ushort[] rst = master.ReadInputRegisters(id, saddr, len);
                 mut.ReleaseMutex();
                 Log_Process("RX", id, 0x04, saddr, len,rst);
                 return rst;
