@@ -39,7 +39,7 @@ namespace Client
         private ModbusSerialMaster master;
         // Taken around every master call of the polling loop and of the *_WithLog methods.
         private Mutex mut = new Mutex();
-        //轮询结果，由定时器显示; the DO states start all off, as Frmmain_Load shows them
+        //轮询结果，由定时器显示 (DO starts all off, as Frmmain_Load shows it)
         private bool[] doval = new bool[32];
         private bool[] dival;
         private ushort[] aival;

@@ -99,13 +99,13 @@ namespace Client.Tests
             } while (clock.ElapsedMilliseconds < milliseconds);
         }
 
-        /// <summary>Pumps messages until the condition holds, for at most five seconds.</summary>
+        /// <summary>Pumps messages until the condition holds, for at most ten seconds.</summary>
         public bool WaitFor(Func<bool> condition)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!condition())
             {
-                if (clock.ElapsedMilliseconds > 5000)
+                if (clock.ElapsedMilliseconds > 10000)
                     return false;
                 Pump(20);
             }

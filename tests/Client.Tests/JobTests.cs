@@ -213,6 +213,9 @@ namespace Client.Tests
             using (Device device = new Device())
             using (App app = new App())
             {
+                // A network model lets the device panel stop the poll, which would share the line.
+                app.Get<ComboBox>("comboBox_model").SelectedIndex = 2;
+                app.Click("button17");
                 app.SetText("cbxPortNum", device.Link);
                 app.SetText("textBox3", "01 03 00 00 00 01");
                 app.Click("button23");
@@ -259,6 +262,7 @@ namespace Client.Tests
         public void SerialPort3_ReadWriteAndLock()
         {
             using (Device device = new Device("--hr", "1000=2,1,9,3", "--hr", "1005=0x0100"))
+            using (Device locked = new Device("--hr", "1005=0x55AA"))
             using (App app = new App())
             {
                 app.Open(device);
@@ -278,14 +282,14 @@ namespace Client.Tests
                 Assert.NotNull(device.ReplyTo("01 10 03 EB 00 01 02 00 03"));
                 Assert.NotNull(device.ReplyTo("01 10 03 ED 00 01 02 00 00"));
 
-                app.SetText("textBox3", "01 06 03 ED 55 AA");
-                app.Click("button23");
-                app.Click("button22");
+                app.Click("button_close");
+                app.Open(locked);
                 app.Click("button10");
                 Assert.Equal(0, function.SelectedIndex);
                 Assert.False(function.Enabled);
                 app.Click("button3");
-                Assert.Single(device.Lines, line => line.StartsWith("REQ 01 10 03 ED"));
+                Assert.NotNull(locked.ReplyTo("01 10 03 E8 00 01 02 00 00"));
+                Assert.DoesNotContain(locked.Lines, line => line.StartsWith("REQ 01 10 03 ED"));
             }
         }
 
