@@ -32,7 +32,7 @@ namespace Modbus.IO
         public int WriteTimeout { get; set; }
         public int Retries { get; set; }
 
-        internal static ushort Crc16(byte[] data, int length)
+        private static ushort Crc16(byte[] data, int length)
         {
             ushort crc = 0xFFFF;
             for (int i = 0; i < length; i++)

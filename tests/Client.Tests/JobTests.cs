@@ -20,8 +20,8 @@ namespace Client.Tests
         /// <summary>The window logged, byte for byte, the request and the reply that the device printed.</summary>
         private static void AssertLogged(App app, Device device, string request)
         {
-            Assert.Contains("TX | " + device.Request(request) + " ", app.Log.Select(line => line.Substring(line.IndexOf("TX") < 0 ? 0 : line.IndexOf("TX"))));
-            Assert.Contains("RX | " + device.ReplyTo(request) + " ", app.Log.Select(line => line.Substring(line.IndexOf("RX") < 0 ? 0 : line.IndexOf("RX"))));
+            Assert.Contains(app.Log, line => line.EndsWith("TX | " + device.Request(request) + " "));
+            Assert.Contains(app.Log, line => line.EndsWith("RX | " + device.ReplyTo(request) + " "));
         }
 
         [Fact]
