@@ -194,7 +194,7 @@ namespace Client
             this.comboBox3.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox3.Items.AddRange(new object[] { "断线保持", "置位寄存器", "双稳态" });
             Caption(this.groupBox3, this.label20 = new Label(), "label20", "参数", 310, 133);
-            this.textBox1 = Put(this.groupBox3, new TextBox(), "textBox1", "10", 350, 130, 60, 21);
+            this.textBox1 = Put(this.groupBox3, new TextBox(), "textBox1", "10", 385, 130, 60, 21);
             this.btnOpenAll = Put(this.groupBox3, new Button(), "btnOpenAll", "全部打开", 10, 165, 100, 30);
             this.btnCloseAll = Put(this.groupBox3, new Button(), "btnCloseAll", "全部关闭", 120, 165, 100, 30);
             this.txtDONum.TextChanged += new System.EventHandler(this.txtDONum_TextChanged);

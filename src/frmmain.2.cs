@@ -364,7 +364,15 @@ namespace Client
 
         private void wwwhy3iotcomToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start("http://www.vendor.example");
+            try
+            {
+                System.Diagnostics.Process.Start("http://www.vendor.example");
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                // Mono on Linux does not hand an address to the desktop's opener, so xdg-open is asked.
+                System.Diagnostics.Process.Start("xdg-open", "http://www.vendor.example");
+            }
         }
 
         private void btnDI8_Click(object sender, EventArgs e)

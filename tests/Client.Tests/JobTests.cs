@@ -424,12 +424,11 @@ namespace Client.Tests
                 app.Menu("guanyToolStripMenuItem");
                 Assert.Equal("Client|版本 " + app.Form.Text.Substring("VELBEVEX-IO V".Length) + "|OK", about);
 
-                // Mono looks the address up on PATH as a program first: a script at <bin>/http://www.vendor.example
-                // records that Process.Start was handed exactly that address.
+                // A recording xdg-open first on PATH: the desktop's opener gets the address.
                 string bin = Path.Combine(app.Folder, "bin"), opened = Path.Combine(app.Folder, "opened");
-                Directory.CreateDirectory(Path.Combine(bin, "http:"));
-                File.WriteAllText(Path.Combine(bin, "http:", "www.vendor.example"), "#!/bin/sh\necho \"$0\" > " + opened + "\n");
-                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "http:", "www.vendor.example")).WaitForExit();
+                Directory.CreateDirectory(bin);
+                File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > " + opened + "\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
                 string path = Environment.GetEnvironmentVariable("PATH");
                 Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
                 try
@@ -441,7 +440,8 @@ namespace Client.Tests
                 {
                     Environment.SetEnvironmentVariable("PATH", path);
                 }
-                Assert.Equal(bin + "/http://www.vendor.example", File.ReadAllText(opened).Trim());
+                Assert.Equal("http://www.vendor.example", File.ReadAllText(opened).Trim());
+                Assert.False(app.Form.IsDisposed);
 
                 app.Menu("退出ToolStripMenuItem");
                 Assert.True(app.Form.IsDisposed);
