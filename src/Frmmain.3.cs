@@ -22,47 +22,70 @@ namespace Client
     {
         private void button4_Click(object sender, EventArgs e)
         {
-            ushort[] sendddata = new ushort[32];
-            sendddata = StringToUshort(textBox1_devsecret.Text);
-            // The int-to-byte cast keeps only the low 8 bits: in the default unchecked context,
-            // 300 becomes 44. The handlers that use Convert.ToByte throw OverflowException for
-            // such a value instead.
-            byte jc_id = (byte)System.Convert.ToInt32(txtaddr.Text);
-            //设备秘钥
-            master.WriteMultipleRegisters(jc_id, (ushort)mqtt_pass, sendddata);
+            try
+            {
+                ushort[] sendddata = new ushort[32];
+                sendddata = StringToUshort(textBox1_devsecret.Text);
+                // An address above 255 throws OverflowException, and the catch shows its message.
+                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                //设备秘钥
+                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_pass, sendddata);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void button5_Click(object sender, EventArgs e)
         {
-            ushort[] sendddata = new ushort[32];
-            sendddata = StringToUshort(textBox1_productkey.Text);
-            byte jc_id = (byte)System.Convert.ToInt32(txtaddr.Text);
-            //产品id
-            master.WriteMultipleRegisters(jc_id, (ushort)mqtt_key, sendddata);
+            try
+            {
+                ushort[] sendddata = new ushort[32];
+                sendddata = StringToUshort(textBox1_productkey.Text);
+                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                //产品id
+                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_key, sendddata);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void button6_Click(object sender, EventArgs e)
         {
-            ushort[] sendddata = new ushort[32];
-            sendddata = StringToUshort(textBox1_sub.Text);
-            byte jc_id = (byte)System.Convert.ToInt32(txtaddr.Text);
-            master.WriteMultipleRegisters(jc_id, (ushort)mqtt_sub, sendddata);
+            try
+            {
+                ushort[] sendddata = new ushort[32];
+                sendddata = StringToUshort(textBox1_sub.Text);
+                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_sub, sendddata);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void button7_Click(object sender, EventArgs e)
         {
-            ushort[] sendddata = new ushort[32];
-            sendddata = StringToUshort(textBox1_publish.Text);
-            byte jc_id = (byte)System.Convert.ToInt32(txtaddr.Text);
-            WriteHold_WithLog(jc_id, (ushort)mqtt_pub, sendddata);
+            try
+            {
+                ushort[] sendddata = new ushort[32];
+                sendddata = StringToUshort(textBox1_publish.Text);
+                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                WriteHold_WithLog(jc_id, (ushort)mqtt_pub, sendddata);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void button8_Click(object sender, EventArgs e)
         {
-            ushort[] sendddata = new ushort[32];
-            sendddata = StringToUshort(textBox1_mqttid.Text);
-            byte jc_id = (byte)System.Convert.ToInt32(txtaddr.Text);
-            master.WriteMultipleRegisters(jc_id, (ushort)mqtt_name, sendddata);
+            try
+            {
+                ushort[] sendddata = new ushort[32];
+                sendddata = StringToUshort(textBox1_mqttid.Text);
+                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_name, sendddata);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         /// <summary>
@@ -438,8 +461,8 @@ namespace Client
 
 
         /// <summary>
-        /// A count of 0 skips the read. Any conversion or read error is swallowed, and the display
-        /// stays as it was.
+        /// A count of 0 skips the read. A conversion or read error is shown, and the display stays
+        /// as it was.
         /// </summary>
         private void button13_Click(object sender, EventArgs e)
         {
@@ -452,7 +475,7 @@ namespace Client
 
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         private string byteArraytoString(byte[] holddata)
@@ -719,8 +742,8 @@ namespace Client
 
             if (Cbk.Checked)
             {
-                Brush brush = new SolidBrush(Color.FromArgb(49, 66, 108));
-                FillRoundRectangle(g, brush, r, 10);
+                using (Brush brush = new SolidBrush(Color.FromArgb(49, 66, 108)))
+                    FillRoundRectangle(g, brush, r, 10);
                 using (Pen pen = new Pen(Color.FromArgb(255, 255, 255)))
                 {
                     FillRoundRectangle(g, Brushes.White, new Rectangle(22, 2, 16, 16), 8);
@@ -735,9 +758,9 @@ namespace Client
                 }
             }
 
-            Font fn = new Font("cablri", 12F);
             // The label is drawn at x=60, right of the 40 px track.
-            g.DrawString(((CheckBox)sender).Text, fn, Brushes.White, new PointF(60F, 6F));
+            using (Font fn = new Font("cablri", 12F))
+                g.DrawString(((CheckBox)sender).Text, fn, Brushes.White, new PointF(60F, 6F));
         }
 
         private void button11_Click_1(object sender, EventArgs e)
@@ -834,21 +857,25 @@ namespace Client
         }
 
         /// <summary>
-        /// There is no try here. A non-numeric port, or one outside 0–65535, throws after the
-        /// server address has already been written, and the writes after it are skipped.
+        /// A non-numeric port, or one outside 0–65535, throws after the server address has
+        /// already been written; the catch shows its message, and the writes after it are skipped.
         /// </summary>
         private void button27_Click(object sender, EventArgs e)
         {
-            WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_addr, StringToUshort(textBox1_serveraddr.Text));
-            ushort[] sendddata = new ushort[1];
-            sendddata[0] = Convert.ToUInt16(textBox1_serport.Text);
-            WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_port, sendddata);
+            try
+            {
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_addr, StringToUshort(textBox1_serveraddr.Text));
+                ushort[] sendddata = new ushort[1];
+                sendddata[0] = Convert.ToUInt16(textBox1_serport.Text);
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_port, sendddata);
 
 
-            WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_name, StringToUshort(textBox1_mqttid.Text));
-            WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_pass, StringToUshort(textBox1_devsecret.Text));
-            WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_key, StringToUshort(textBox1_productkey.Text));
-
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_name, StringToUshort(textBox1_mqttid.Text));
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_pass, StringToUshort(textBox1_devsecret.Text));
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_key, StringToUshort(textBox1_productkey.Text));
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void groupBox3_Enter(object sender, EventArgs e)
@@ -879,61 +906,63 @@ namespace Client
         /// <summary>
         /// Reopens the port with the settings currently in the UI, writes the hex frame from
         /// textBox3, and logs whatever reply has arrived 200 ms later. An exception from the baud
-        /// rate parse, the parity parse or Open leaves the handler before timer1.Start, so the
-        /// timer stays stopped.
+        /// rate parse, the parity parse, Open or Write is shown, and timer1 starts again.
         /// </summary>
         private void button22_Click(object sender, EventArgs e)  // send and receive
         {
             timer1.Stop();
-            if (CurSerialPort.IsOpen)
-            {
-                CurSerialPort.Close();
-            }
-            CurSerialPort.PortName = cbxPortNum.Text.Trim();
-            CurSerialPort.BaudRate = int.Parse(cbxBaudRate.Text.ToString());
-            CurSerialPort.DataBits = 8;
-            // Enum.Parse needs the combo text to be a Parity member name such as "None" or "Even".
-            // Any other text throws.
-            CurSerialPort.Parity = (Parity)Enum.Parse(typeof(Parity), comboBox_parity.Text);
-            CurSerialPort.StopBits = StopBits.One;
-            String sen = textBox3.Text;
-            sen = sen.ToUpper();
-            string newString = sen.Replace(" ", "");
-            byte[] outdata = StringToByteArray(newString);           //转数据
-            CurSerialPort.Open();
-            listBox1.Items.Add(log_linetxrx("TX") + textBox3.Text);
-            this.Update();
-            CurSerialPort.Write(outdata, 0, outdata.Length);         //发送数据
-            System.Threading.Thread.Sleep(200);
             try
             {
-                // Only bytes already buffered after the 200 ms pause are read, in a single Read.
-                // Anything that arrives later is not logged here.
-                byte[] indata = new byte[CurSerialPort.BytesToRead];
-                if (CurSerialPort.Read(indata, 0, indata.Length) > 0)
+                if (CurSerialPort.IsOpen)
                 {
-                    listBox1.Items.Add(log_linetxrx("RX") + byteArraytoString(indata)); //显示
+                    CurSerialPort.Close();
                 }
-                // The history is kept newest first. One insert per send followed by removing index
-                // 10 keeps it at most 10 entries.
-                if (sen != comboBox4.SelectedText)
+                CurSerialPort.PortName = cbxPortNum.Text.Trim();
+                CurSerialPort.BaudRate = int.Parse(cbxBaudRate.Text.ToString());
+                CurSerialPort.DataBits = 8;
+                // Enum.Parse needs the combo text to be a Parity member name such as "None" or "Even".
+                // Any other text throws.
+                CurSerialPort.Parity = (Parity)Enum.Parse(typeof(Parity), comboBox_parity.Text);
+                CurSerialPort.StopBits = StopBits.One;
+                String sen = textBox3.Text;
+                sen = sen.ToUpper();
+                string newString = sen.Replace(" ", "");
+                byte[] outdata = StringToByteArray(newString);           //转数据
+                CurSerialPort.Open();
+                listBox1.Items.Add(log_linetxrx("TX") + textBox3.Text);
+                this.Update();
+                CurSerialPort.Write(outdata, 0, outdata.Length);         //发送数据
+                System.Threading.Thread.Sleep(200);
+                try
                 {
-                    comboBox4.Items.Insert(0, sen);
+                    // Only bytes already buffered after the 200 ms pause are read, in a single Read.
+                    // Anything that arrives later is not logged here.
+                    byte[] indata = new byte[CurSerialPort.BytesToRead];
+                    if (CurSerialPort.Read(indata, 0, indata.Length) > 0)
+                    {
+                        listBox1.Items.Add(log_linetxrx("RX") + byteArraytoString(indata)); //显示
+                    }
+                    // The history is kept newest first. One insert per new frame followed by removing
+                    // index 10 keeps it at most 10 entries.
+                    if (!comboBox4.Items.Contains(sen))
+                    {
+                        comboBox4.Items.Insert(0, sen);
+                    }
+                    if (comboBox4.Items.Count > 10)
+                    {
+                        comboBox4.Items.RemoveAt(10);
+                    }
                 }
-                if (comboBox4.Items.Count > 10)
+                catch (Exception)
                 {
-                    comboBox4.Items.RemoveAt(10);
+
                 }
+                //发送完成后关闭串口，再打开串口
+
+                CurSerialPort.Close();
+                CurSerialPort.Open();
             }
-            catch (Exception)
-            {
-
-            }
-            //发送完成后关闭串口，再打开串口
-
-            CurSerialPort.Close();
-            CurSerialPort.Open();
-
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
             timer1.Start();
         }
 

@@ -87,6 +87,7 @@ namespace Client
                 StreamReader reader = File.OpenText("config.json");
                 //2.使用Newtonsoft.Json直接反序列化
                 JObject jsonn = (JObject)JToken.ReadFrom(new JsonTextReader(reader));
+                reader.Close();
 
                 // Any key missing from the file throws here or below. The message box shows the
                 // error, and every setting after that key stays unread. SelectedItem only takes
@@ -166,8 +167,6 @@ namespace Client
                     englishToolStripMenuItem.Visible = false;
                     关于ToolStripMenuItem.Visible = false;
                 }
-
-                reader.Close();
             }
             catch (Exception ex)
             { MessageBox.Show(ex.Message); }
@@ -446,7 +445,9 @@ namespace Client
         private void txtDONum_TextChanged(object sender, EventArgs e)
         {
             Int16 number;
-            number = Convert.ToInt16(txtDONum.Text);
+            // An empty, unfinished or negative count leaves the boxes as they are.
+            if (!Int16.TryParse(txtDONum.Text, out number) || number < 0)
+                return;
             // Rewriting the text raises TextChanged again, and that second pass sets visibility.
             // Returning here keeps it from being done twice.
             if (number > 32)
@@ -474,7 +475,8 @@ namespace Client
         private void txtDINum_TextChanged(object sender, EventArgs e)
         {
             Int16 number;
-            number = Convert.ToInt16(txtDINum.Text);
+            if (!Int16.TryParse(txtDINum.Text, out number))
+                return;
             if (number > 32)
             {
                 txtDINum.Text = "32";
@@ -563,7 +565,10 @@ namespace Client
                 holdData[0] = 4;
                 holdData[1] = Convert.ToUInt16(textBox1.Text);
                 byte id = Convert.ToByte(txtaddr.Text);
-                master.WriteMultipleRegisters(id, cur_addr, holdData);
+                if (CurSerialPort.IsOpen)
+                {
+                    master.WriteMultipleRegisters(id, cur_addr, holdData);
+                }
                 return;
             }
             //双稳态
@@ -574,7 +579,10 @@ namespace Client
                 holdData[0] = 2;
                 holdData[1] = Convert.ToUInt16(textBox1.Text);
                 byte id = Convert.ToByte(txtaddr.Text);
-                master.WriteMultipleRegisters(id, cur_addr, holdData);
+                if (CurSerialPort.IsOpen)
+                {
+                    master.WriteMultipleRegisters(id, cur_addr, holdData);
+                }
                 return;
             }
             {
@@ -599,14 +607,18 @@ namespace Client
             // after the click has toggled Checked, so Checked is already the requested state. Only
             // a mouse click sends a write; setting Checked from code sends nothing.
             int io = Convert.ToInt32(button.Tag) + 1;
-            //关
-            if (!button.Checked)
+            try
             {
-                CloseDO(io);
-                return;
+                //关
+                if (!button.Checked)
+                {
+                    CloseDO(io);
+                    return;
+                }
+                //开
+                OpenDO(io);
             }
-            //开
-            OpenDO(io);
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         
@@ -630,7 +642,7 @@ namespace Client
                 {
                     coilData[i] = false;
                 }
-                byte id = (byte)Convert.ToInt32(txtaddr.Text);
+                byte id = Convert.ToByte(txtaddr.Text);
                 //write
                 if (CurSerialPort.IsOpen)
                 {
@@ -651,7 +663,7 @@ namespace Client
             string str = "";
             for (int i = 0; i < coildata.Length; i++)
             {
-                str += string.Format("{0:X2} ", coildata[i]);
+                str += string.Format("{0:X2} ", coildata[i] ? 1 : 0);
             }
             return str;
         }
@@ -812,6 +824,7 @@ namespace Client
                         buff[cIndex++] = Convert.ToByte((saddr >> 8) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((saddr) & 0XFF);
                         buff[cIndex++] = Convert.ToByte((coildata[0]) ? 255 : 0);
+                        buff[cIndex++] = 0;
                         break;
                     case 15:
                         str += string.Format("{0:X2} ", (saddr >> 8) & 0XFF);
@@ -862,23 +875,27 @@ namespace Client
         /// <param name="coildata"></param>
         private void WriteCoil_WithLog(byte id, ushort saddr, bool[] coildata)
         {
+            bool locked = false;
             try
             {
                 // Every coil write is logged and sent as function 15, even for a single coil. TX
                 // is logged before the bus call, so a failed write leaves a TX line with no RX
-                // line. Its exception stops in this method and the caller carries on.
+                // line. Its exception goes on to the caller, which then keeps its coil state.
                 Log_Process("TX", id, 15, saddr, Convert.ToUInt16(coildata.Length), null, coildata);
                 // mut is held only around the master call, so log formatting never runs while it
                 // is taken.
                 mut.WaitOne();
+                locked = true;
                 master.WriteMultipleCoils(id, saddr, coildata);
                 mut.ReleaseMutex();
+                locked = false;
                 Log_Process("RX", id, 15, saddr, Convert.ToUInt16(coildata.Length), null, coildata);
 
             }
             catch (Exception ex)
             {
-                mut.ReleaseMutex();
+                if (locked) mut.ReleaseMutex();
+                throw;
             }
 
         }

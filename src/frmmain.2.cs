@@ -29,7 +29,7 @@ namespace Client
             catch (Exception ex) 
             {
                 mut.ReleaseMutex();
-                return null;
+                throw;
             }
         }
         private ushort[] ReadHold_WithLog(byte id, ushort saddr, ushort len)
@@ -46,7 +46,7 @@ namespace Client
             catch (Exception ex) 
             {
                 mut.ReleaseMutex();
-                return null;
+                throw;
             }
         }
 
@@ -66,7 +66,7 @@ namespace Client
                 mut.ReleaseMutex();
                 // Marks the failed read in the log list.
                 listBox1.Items.Add(" ***读取失败！");
-                return null;
+                throw;
             }
         }
 
@@ -119,9 +119,10 @@ namespace Client
                             checkBox9,checkBox10,checkBox11,checkBox12,checkBox13, checkBox14,checkBox15,checkBox16,
 							checkBox17, checkBox18, checkBox19, checkBox20, checkBox21, checkBox22, checkBox23, checkBox24,
                             checkBox25, checkBox26, checkBox27, checkBox28, checkBox29, checkBox30, checkBox31, checkBox32     };
-            // The checkbox array has 32 entries, so txtDONum above 32 throws at the visibility
-            // loop.
-            UInt16 len = Convert.ToUInt16(txtDONum.Text);
+            // An empty or unfinished count shows nothing until it is a number again. The checkbox
+            // array has 32 entries, so txtDONum above 32 throws at the visibility loop.
+            UInt16 len;
+            if (!UInt16.TryParse(txtDONum.Text, out len)) return;
             for (int i = 0; i < len; i++)
             {
                 chks[i].Visible = true;
@@ -147,7 +148,8 @@ namespace Client
                              btnDI17,btnDI18,btnDI19,btnDI20,btnDI21,btnDI22,btnDI23,btnDI24,
                              btnDI25,btnDI26,btnDI27,btnDI28,btnDI29,btnDI30,btnDI31,btnDI32     };
             // The button array has 32 entries, so txtDINum above 32 throws.
-            UInt16 len = Convert.ToUInt16(txtDINum.Text);
+            UInt16 len;
+            if (!UInt16.TryParse(txtDINum.Text, out len)) return;
             //显示DI数量
             for (int i = 0; i < len; i++)
             {
@@ -176,9 +178,11 @@ namespace Client
         {
             if (rst == null)
                 return;
+            ushort count;
+            if (!UInt16.TryParse(textBox_AInum.Text, out count)) return;
             // Rows are indexed up to textBox_AInum, so rst and the grid must both have at least
             // that many entries.
-            for (ushort i = 0; i < Convert.ToUInt16(textBox_AInum.Text); i++)
+            for (ushort i = 0; i < count; i++)
             {
                 dataGridView2_ai.Rows[i].Cells[1].Value = rst[i].ToString();
                 ScriptControl js = new ScriptControl();
@@ -245,14 +249,13 @@ namespace Client
                 {
                     rst[i] = 0;
                 }
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
 
                 if (CurSerialPort.IsOpen)
                 {
                     rst = ReadHold_WithLog(id, startaddr, Convert.ToUInt16(rst.Length));
                 }
-                // A failed read returns null, so rst.Length throws and the catch shows its
-                // message.
+                // A failed read throws, and the catch shows its message.
                 if (Convert.ToBoolean(rst.Length))
                 {
                     textBox_swaddr.Text = rst[2].ToString();
@@ -401,7 +404,7 @@ namespace Client
                 UInt16 DOCount = Convert.ToUInt16(txtDONum.Text.ToString());
                 ushort[] rst = new ushort[each * DOCount];
 
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 // These timeout and retry settings stay on master and apply to every later
                 // request. Retries = 0 makes a failed read report once without repeating.
                 master.Transport.ReadTimeout = Convert.ToUInt16(label28_timeout.Text);
@@ -530,7 +533,7 @@ namespace Client
                         rst[i * each + 6] = Convert.ToUInt16(Convert.ToUInt16(t2[3]) << 8 | t2[2]);
                     }
                 }
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, startaddr, rst);
 
             }
@@ -553,7 +556,7 @@ namespace Client
                 // node_addr.
                 UInt16 len = 24;
                 ushort[] rst = new ushort[each * len];
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 rst = ReadHold_WithLog(id, startaddr, Convert.ToUInt16(rst.Length));
                 if (Convert.ToBoolean(rst.Length))
                 {
@@ -647,7 +650,7 @@ namespace Client
 
                     }
                 }
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, startaddr, rst);
 
             }
@@ -662,7 +665,7 @@ namespace Client
                 ushort startaddr = (UInt16)Convert.ToInt32("1007");
                 ushort[] tmp = new ushort[1];
                 tmp[0] = Convert.ToUInt16(textBox_setupi.Text);
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, startaddr, tmp);
 
             }
@@ -677,7 +680,7 @@ namespace Client
                 ushort startaddr = (UInt16)Convert.ToInt32("1009");
                 ushort[] tmp = new ushort[1];
                 tmp[0] = Convert.ToUInt16(textBox_tout.Text);
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, startaddr, tmp);
 
             }
@@ -742,7 +745,7 @@ namespace Client
                 ushort startaddr = (UInt16)Convert.ToInt32("1003");
                 ushort[] tmp = new ushort[1];
                 tmp[0] = Convert.ToUInt16(comboBox_bound.SelectedIndex);
-                byte id = (byte)(Convert.ToInt32(txtaddr.Text));
+                byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, startaddr, tmp);
 
             }
@@ -799,7 +802,7 @@ namespace Client
             ushort len;
             // Packs two bytes per register, low byte first. "abc" gives [0x6261, 0x0063]. An
             // even-length string gets one extra zero register: "ab" gives [0x6261, 0x0000].
-            ushort[] tmparp = new ushort[str.Length / 2 + 1];
+            ushort[] tmparp = new ushort[Encoding.Default.GetByteCount(str) / 2 + 1];
             // Encodes with the system ANSI code page, while UshortToString decodes as UTF-8. The
             // two agree for ASCII text.
             byte[] data = Encoding.Default.GetBytes(str);
@@ -897,22 +900,32 @@ namespace Client
 
         private void button1_Click_2(object sender, EventArgs e)
         {
-            //server addr
-            ushort[] tmp1 = new ushort[64];
-            // Writes str.Length/2+1 registers, so the string length alone decides how many
-            // registers are sent. A 20-character host takes 11.
-            tmp1 = StringToUshort(textBox1_serveraddr.Text.ToString());/////服务器地址
-            byte id = (byte)(Convert.ToInt32(txtaddr.Text));
-            WriteHold_WithLog(id, mqtt_addr, tmp1);
+            try
+            {
+                //server addr
+                ushort[] tmp1 = new ushort[64];
+                // Writes one register per two bytes of the text, plus one, so the text alone decides
+                // how many registers are sent. A 20-character ASCII host takes 11.
+                tmp1 = StringToUshort(textBox1_serveraddr.Text.ToString());/////服务器地址
+                byte id = Convert.ToByte(txtaddr.Text);
+                WriteHold_WithLog(id, mqtt_addr, tmp1);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void button2_Click_3(object sender, EventArgs e)
         {
-            //server port
-            ushort[] tmp1 = new ushort[1];
-            tmp1[0] = Convert.ToUInt16(textBox1_serport.Text.ToString());
-            byte id = (byte)(Convert.ToInt32(txtaddr.Text));
-            WriteHold_WithLog(id, mqtt_port, tmp1);
+            try
+            {
+                //server port
+                ushort[] tmp1 = new ushort[1];
+                tmp1[0] = Convert.ToUInt16(textBox1_serport.Text.ToString());
+                byte id = Convert.ToByte(txtaddr.Text);
+                WriteHold_WithLog(id, mqtt_port, tmp1);
+            }
+            catch (System.Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
     }
 }

@@ -90,6 +90,11 @@ namespace Client.Tests
                 app.Raise(app.Get<Label>("label8"), "OnClick", EventArgs.Empty);
                 app.Pump(1100);
                 Assert.True(int.Parse(count.Text) < 3);
+
+                // A cleared DO count is left alone by the display until it is a number again.
+                app.SetText("txtDONum", "");
+                app.Pump(1100);
+                Assert.True(app.Get<CheckBox>("checkBox1").Visible);
             }
         }
 
@@ -99,6 +104,13 @@ namespace Client.Tests
             using (Device device = new Device())
             using (App app = new App())
             {
+                // Register mode with the port closed: on and off send nothing.
+                app.Get<ComboBox>("comboBox3").SelectedIndex = 1;
+                app.Switch("checkBox2");
+                app.Switch("checkBox2");
+                Assert.Empty(app.Messages);
+                app.Get<ComboBox>("comboBox3").SelectedIndex = 0;
+
                 app.Open(device);
                 app.Switch("checkBox1");
                 Assert.NotNull(device.ReplyTo("01 0F 00 00 00 01 01 01"));
@@ -111,6 +123,14 @@ namespace Client.Tests
                 app.Get<ComboBox>("comboBox3").SelectedIndex = 2;
                 app.Switch("checkBox3");
                 Assert.NotNull(device.ReplyTo("01 10 00 0D 00 02 04 00 02 00 0A"));
+
+                // A coil write that times out is shown, and the switch goes back to the state kept.
+                app.Get<ComboBox>("comboBox3").SelectedIndex = 0;
+                app.SetText("txtaddr", "9");
+                app.Switch("checkBox4");
+                Assert.Single(app.Messages);
+                app.Pump(1100);
+                Assert.False(app.Get<CheckBox>("checkBox4").Checked);
             }
         }
 
@@ -471,6 +491,10 @@ namespace Client.Tests
                 Assert.True(app.Get<Button>("btnDI32").Visible);
                 app.SetText("txtDONum", "40");
                 Assert.Equal("32", app.Get<TextBox>("txtDONum").Text);
+                app.SetText("txtDONum", "");
+                app.SetText("txtDONum", "-1");
+                app.SetText("txtDINum", "");
+                Assert.True(app.Get<CheckBox>("checkBox32").Visible);
                 app.SetText("txtDINum", "3");
                 Assert.False(app.Get<Button>("btnDI4").Visible);
 
