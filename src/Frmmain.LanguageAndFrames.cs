@@ -24,12 +24,11 @@ namespace Client
         {
             try
             {
-                ushort[] sendddata = new ushort[32];
-                sendddata = StringToUshort(textBox1_devsecret.Text);
+                ushort[] senddata = StringToUshort(textBox1_devsecret.Text);
                 // An address above 255 throws OverflowException, and the catch shows its message.
-                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                byte id = System.Convert.ToByte(txtaddr.Text);
                 //设备秘钥
-                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_pass, sendddata);
+                master.WriteMultipleRegisters(id, mqtt_pass, senddata);
             }
             catch (System.Exception ex)
             { MessageBox.Show(ex.Message); }
@@ -39,11 +38,10 @@ namespace Client
         {
             try
             {
-                ushort[] sendddata = new ushort[32];
-                sendddata = StringToUshort(textBox1_productkey.Text);
-                byte jc_id = System.Convert.ToByte(txtaddr.Text);
+                ushort[] senddata = StringToUshort(textBox1_productkey.Text);
+                byte id = System.Convert.ToByte(txtaddr.Text);
                 //产品id
-                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_key, sendddata);
+                master.WriteMultipleRegisters(id, mqtt_key, senddata);
             }
             catch (System.Exception ex)
             { MessageBox.Show(ex.Message); }
@@ -53,10 +51,9 @@ namespace Client
         {
             try
             {
-                ushort[] sendddata = new ushort[32];
-                sendddata = StringToUshort(textBox1_sub.Text);
-                byte jc_id = System.Convert.ToByte(txtaddr.Text);
-                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_sub, sendddata);
+                ushort[] senddata = StringToUshort(textBox1_sub.Text);
+                byte id = System.Convert.ToByte(txtaddr.Text);
+                master.WriteMultipleRegisters(id, mqtt_sub, senddata);
             }
             catch (System.Exception ex)
             { MessageBox.Show(ex.Message); }
@@ -66,10 +63,9 @@ namespace Client
         {
             try
             {
-                ushort[] sendddata = new ushort[32];
-                sendddata = StringToUshort(textBox1_publish.Text);
-                byte jc_id = System.Convert.ToByte(txtaddr.Text);
-                WriteHold_WithLog(jc_id, (ushort)mqtt_pub, sendddata);
+                ushort[] senddata = StringToUshort(textBox1_publish.Text);
+                byte id = System.Convert.ToByte(txtaddr.Text);
+                WriteHold_WithLog(id, mqtt_pub, senddata);
             }
             catch (System.Exception ex)
             { MessageBox.Show(ex.Message); }
@@ -79,10 +75,9 @@ namespace Client
         {
             try
             {
-                ushort[] sendddata = new ushort[32];
-                sendddata = StringToUshort(textBox1_mqttid.Text);
-                byte jc_id = System.Convert.ToByte(txtaddr.Text);
-                master.WriteMultipleRegisters(jc_id, (ushort)mqtt_name, sendddata);
+                ushort[] senddata = StringToUshort(textBox1_mqttid.Text);
+                byte id = System.Convert.ToByte(txtaddr.Text);
+                master.WriteMultipleRegisters(id, mqtt_name, senddata);
             }
             catch (System.Exception ex)
             { MessageBox.Show(ex.Message); }
@@ -864,15 +859,15 @@ namespace Client
         {
             try
             {
-                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_addr, StringToUshort(textBox1_serveraddr.Text));
-                ushort[] sendddata = new ushort[1];
-                sendddata[0] = Convert.ToUInt16(textBox1_serport.Text);
-                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_port, sendddata);
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_addr, StringToUshort(textBox1_serveraddr.Text));
+                ushort[] senddata = new ushort[1];
+                senddata[0] = Convert.ToUInt16(textBox1_serport.Text);
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_port, senddata);
 
 
-                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_name, StringToUshort(textBox1_mqttid.Text));
-                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_pass, StringToUshort(textBox1_devsecret.Text));
-                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), (ushort)mqtt_key, StringToUshort(textBox1_productkey.Text));
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_name, StringToUshort(textBox1_mqttid.Text));
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_pass, StringToUshort(textBox1_devsecret.Text));
+                WriteHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_key, StringToUshort(textBox1_productkey.Text));
             }
             catch (System.Exception ex)
             { MessageBox.Show(ex.Message); }

@@ -878,17 +878,17 @@ namespace Client
                 {
                     textBox1_serport.Text = rsp2[0].ToString();
                 }
-                ushort[] rsp3 = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_name, Convert.ToUInt16(mqtt_len));/////mqtt id
+                ushort[] rsp3 = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), mqtt_name, mqtt_len);/////mqtt id
                 if (Convert.ToBoolean(rsp3.Length))
                 {
                     textBox1_mqttid.Text = UshortToString(rsp3);
                 }
-                ushort[] rsp4 = master.ReadHoldingRegisters(Convert.ToByte(txtaddr.Text), mqtt_pass, Convert.ToUInt16(mqtt_len));/////mqtt pass
+                ushort[] rsp4 = master.ReadHoldingRegisters(Convert.ToByte(txtaddr.Text), mqtt_pass, mqtt_len);/////mqtt pass
                 if (Convert.ToBoolean(rsp4.Length))
                 {
                     textBox1_devsecret.Text = UshortToString(rsp4);
                 }
-                ushort[] rsp5 = master.ReadHoldingRegisters(Convert.ToByte(txtaddr.Text), mqtt_key, Convert.ToUInt16(mqtt_len));/////mqtt key
+                ushort[] rsp5 = master.ReadHoldingRegisters(Convert.ToByte(txtaddr.Text), mqtt_key, mqtt_len);/////mqtt key
                 if (Convert.ToBoolean(rsp5.Length))
                 {
                     textBox1_productkey.Text = UshortToString(rsp5);
@@ -903,10 +903,9 @@ namespace Client
             try
             {
                 //server addr
-                ushort[] tmp1 = new ushort[64];
                 // Writes one register per two bytes of the text, plus one, so the text alone decides
                 // how many registers are sent. A 20-character ASCII host takes 11.
-                tmp1 = StringToUshort(textBox1_serveraddr.Text.ToString());/////服务器地址
+                ushort[] tmp1 = StringToUshort(textBox1_serveraddr.Text);/////服务器地址
                 byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, mqtt_addr, tmp1);
             }
@@ -920,7 +919,7 @@ namespace Client
             {
                 //server port
                 ushort[] tmp1 = new ushort[1];
-                tmp1[0] = Convert.ToUInt16(textBox1_serport.Text.ToString());
+                tmp1[0] = Convert.ToUInt16(textBox1_serport.Text);
                 byte id = Convert.ToByte(txtaddr.Text);
                 WriteHold_WithLog(id, mqtt_port, tmp1);
             }
