@@ -277,7 +277,7 @@ namespace Client
             mut.WaitOne();
             try
             {
-                ushort reg = (ushort)Convert.ToInt32(Convert.ToString(1000));
+                ushort reg = 1000;
                 ushort[] indata = new ushort[5];
                 for (int i = 0; i < indata.Length; i++)
                 {
@@ -295,7 +295,7 @@ namespace Client
                     comboBox6_par.SelectedIndex = indata[1];
                 }
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1005));
+                reg = 1005;
                 ushort[] data_zoke = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), reg, 1);
                 // 0x55AA in register 1005 locks comboBox5 at index 0. Any other value selects
                 // index 1 exactly when bit 0x0100 is set.
@@ -336,24 +336,24 @@ namespace Client
             }
             try
             {
-                ushort reg = (ushort)Convert.ToInt32(Convert.ToString(1000));
+                ushort reg = 1000;
                 ushort[] outdata = new ushort[1];
                 outdata[0] = Convert.ToUInt16(comboBox1.SelectedIndex);
 
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
                 System.Threading.Thread.Sleep(100);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1001));
+                reg = 1001;
                 outdata[0] = Convert.ToUInt16(comboBox6_par.SelectedIndex);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
                 System.Threading.Thread.Sleep(100);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1002));
+                reg = 1002;
                 outdata[0] = Convert.ToUInt16(textBox1_serialrelay_addr.Text);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
                 System.Threading.Thread.Sleep(100);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1003));
+                reg = 1003;
                 outdata[0] = Convert.ToUInt16(comboBox2.SelectedIndex);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
                 System.Threading.Thread.Sleep(100);
@@ -362,7 +362,7 @@ namespace Client
                 // the device, not from the last load.
                 if (comboBox5.Enabled)
                 {
-                    reg = (ushort)Convert.ToInt32(Convert.ToString(1005));
+                    reg = 1005;
                     ushort[] data_zoke = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), reg, 1);
                     System.Threading.Thread.Sleep(100);
 
@@ -375,7 +375,7 @@ namespace Client
                     else
                     {
                         comboBox5.Enabled = true;
-                        reg = (ushort)Convert.ToInt32(Convert.ToString(1005));
+                        reg = 1005;
                         // The whole register is written as 0x0100 or 0, so any other bit it held
                         // becomes 0.
                         outdata[0] = Convert.ToUInt16(comboBox5.SelectedIndex == 1 ? 0x0100 : 0);
@@ -642,7 +642,7 @@ namespace Client
 
             try
             {
-                ushort reg = (ushort)Convert.ToInt32(Convert.ToString(1000));
+                ushort reg = 1000;
                 ushort[] outdata = new ushort[10];
                 for (int i = 0; i < outdata.Length; i++)
                 {
@@ -813,27 +813,27 @@ namespace Client
             try
             {
                 ushort[] outdata = new ushort[1];
-                ushort reg = (ushort)Convert.ToInt32(Convert.ToString(1002));
+                ushort reg = 1002;
                 outdata[0] = Convert.ToUInt16(textBox_swaddr.Text);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1005));
+                reg = 1005;
                 outdata[0] = Convert.ToUInt16(comboBox_mode.SelectedIndex);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1007));
+                reg = 1007;
                 outdata[0] = Convert.ToUInt16(textBox_setupi.Text);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1009));
+                reg = 1009;
                 outdata[0] = Convert.ToUInt16(textBox_tout.Text);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1003));
+                reg = 1003;
                 outdata[0] = Convert.ToUInt16(comboBox_bound.SelectedIndex);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
 
-                reg = (ushort)Convert.ToInt32(Convert.ToString(1000));
+                reg = 1000;
                 outdata[0] = Convert.ToUInt16(comboBox_sbaud.SelectedIndex);
                 WriteHold_WithLog(Convert.ToByte(txtaddr.Text), reg, outdata);
 

@@ -79,8 +79,7 @@ namespace Client
             }
             try
             {
-                // Start address is 0, parsed as hex.
-                ushort startaddr = (ushort)Convert.ToInt32("0", 16);
+                ushort startaddr = 0;
                 bool[] Status = new bool[Convert.ToInt16(txtDONum.Text)];
                 for (int i = 0; i < Status.Length; i++)
                 {
@@ -243,7 +242,7 @@ namespace Client
                 // Settings block at 1000..1009. Offset 0 is the baud index, 2 the address, 3
                 // bound, 5 mode, 7 setupi and 9 tout. The single-register writes at 1003, 1007 and
                 // 1009 use the same offsets.
-                UInt16 startaddr = (UInt16)Convert.ToInt32("1000");
+                UInt16 startaddr = 1000;
                 ushort[] rst = new ushort[10];
                 for (int i = 0; i < rst.Length; i++)
                 {
@@ -662,7 +661,7 @@ namespace Client
         {
             try
             {
-                ushort startaddr = (UInt16)Convert.ToInt32("1007");
+                ushort startaddr = 1007;
                 ushort[] tmp = new ushort[1];
                 tmp[0] = Convert.ToUInt16(textBox_setupi.Text);
                 byte id = Convert.ToByte(txtaddr.Text);
@@ -677,7 +676,7 @@ namespace Client
         {
             try
             {
-                ushort startaddr = (UInt16)Convert.ToInt32("1009");
+                ushort startaddr = 1009;
                 ushort[] tmp = new ushort[1];
                 tmp[0] = Convert.ToUInt16(textBox_tout.Text);
                 byte id = Convert.ToByte(txtaddr.Text);
@@ -742,7 +741,7 @@ namespace Client
         {
             try
             {
-                ushort startaddr = (UInt16)Convert.ToInt32("1003");
+                ushort startaddr = 1003;
                 ushort[] tmp = new ushort[1];
                 tmp[0] = Convert.ToUInt16(comboBox_bound.SelectedIndex);
                 byte id = Convert.ToByte(txtaddr.Text);

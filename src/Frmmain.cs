@@ -634,7 +634,7 @@ namespace Client
             }
             try
             {
-                UInt16 cur_addr = Convert.ToUInt16(Convert.ToInt32("0", 16));
+                UInt16 cur_addr = 0;
                 // One function-15 write clears coils 0 to txtDONum-1 at once. doval is then
                 // replaced by this array, so its length follows txtDONum.
                 bool[] coilData = new bool[Convert.ToInt16(txtDONum.Text)];
