@@ -88,11 +88,11 @@ namespace Client
         /// so callers must set the culture first. Missing culture resources fall back to the
         /// neutral ones.
         /// </summary>
-        private void UpDataMainFormUILanguage()
+        private void UpdateMainFormUILanguage()
         {
             ResourceManager rm = new ResourceManager(typeof(Frmmain));
-            UpDataMainFormMenuLanguage(rm);
-            UpDataMainFormToolBarLanguage(rm);
+            UpdateMainFormMenuLanguage(rm);
+            UpdateMainFormToolBarLanguage(rm);
 
 
         }
@@ -100,10 +100,10 @@ namespace Client
         private void 中文ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh");
-            UpDataMainFormUILanguage();
+            UpdateMainFormUILanguage();
         }
 
-        private void UpDataMainFormMenuLanguage(ResourceManager rm)
+        private void UpdateMainFormMenuLanguage(ResourceManager rm)
         {
             btnopen.Text = rm.GetString("btnopen.Text");
 
@@ -226,7 +226,7 @@ namespace Client
 
         }
 
-        private void UpDataMainFormToolBarLanguage(ResourceManager rm)
+        private void UpdateMainFormToolBarLanguage(ResourceManager rm)
         {
 
         }
@@ -296,10 +296,10 @@ namespace Client
                 }
 
                 reg = 1005;
-                ushort[] data_zoke = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), reg, 1);
+                ushort[] data_1005 = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), reg, 1);
                 // 0x55AA in register 1005 locks comboBox5 at index 0. Any other value selects
                 // index 1 exactly when bit 0x0100 is set.
-                if (data_zoke[0] == 0x55AA)
+                if (data_1005[0] == 0x55AA)
                 {
                     comboBox5.SelectedIndex = 0;
                     comboBox5.Enabled = false;
@@ -308,7 +308,7 @@ namespace Client
                 else
                 {
                     comboBox5.Enabled = true;
-                    comboBox5.SelectedIndex = (data_zoke[0] & 0x0100) == 0x0100 ? 1 : 0;
+                    comboBox5.SelectedIndex = (data_1005[0] & 0x0100) == 0x0100 ? 1 : 0;
 
                 }
 
@@ -363,10 +363,10 @@ namespace Client
                 if (comboBox5.Enabled)
                 {
                     reg = 1005;
-                    ushort[] data_zoke = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), reg, 1);
+                    ushort[] data_1005 = ReadHold_WithLog(Convert.ToByte(txtaddr.Text), reg, 1);
                     System.Threading.Thread.Sleep(100);
 
-                    if (data_zoke[0] == 0x55AA)
+                    if (data_1005[0] == 0x55AA)
                     {
                         comboBox5.SelectedIndex = 0;
                         comboBox5.Enabled = false;
@@ -451,7 +451,7 @@ namespace Client
         private void 英文ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
-            UpDataMainFormUILanguage();
+            UpdateMainFormUILanguage();
         }
 
 
@@ -681,7 +681,7 @@ namespace Client
         private void englishToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
-            UpDataMainFormUILanguage();
+            UpdateMainFormUILanguage();
         }
 
 
@@ -1007,7 +1007,7 @@ namespace Client
             while (len-- > 0)
             {
                 int index = (crc ^ ptr[i++]) & 0xFF;
-                var a = ccitt_table[index];
+                var a = crc_table[index];
                 crc = Convert.ToUInt16(a ^ (crc >> 8));
             }
 

@@ -196,21 +196,21 @@ namespace Client
                 groupBox3.Visible = true;
             }
         }
-        private async void button1_Click_3(object sender, EventArgs e)
+        private async void StartPolling(object sender, EventArgs e)
         {
 
             // The polling loop runs as a task so its sleeps do not block the UI thread; the await
-            // never finishes because Waits never returns.
+            // never finishes because PollLoop never returns.
             Task<int> t1 = new Task<int>(() =>
             {
-                Waits();
+                PollLoop();
                 return 0;
             });
             //开始任务t1
             t1.Start();
             await t1;
         }
-        public void Waits()
+        public void PollLoop()
         {
             {
                 // This loop never exits, so it polls once a second for as long as the process

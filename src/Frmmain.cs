@@ -60,7 +60,7 @@ namespace Client
         private List<string> aolist = new List<string>();
         private List<bool> netlist = new List<bool>();
         // CRC-16/Modbus table, reflected polynomial 0xA001: entry n is the CRC of the byte n.
-        private static readonly ushort[] ccitt_table = Enumerable.Range(0, 256).Select(n =>
+        private static readonly ushort[] crc_table = Enumerable.Range(0, 256).Select(n =>
         {
             int crc = n;
             for (int bit = 0; bit < 8; bit++)
@@ -162,7 +162,7 @@ namespace Client
                 if (jsonn["lang"].ToString()=="en")
                 {
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
-                    UpDataMainFormUILanguage();
+                    UpdateMainFormUILanguage();
                     toolStripMenuItem1.Visible = false;
                     englishToolStripMenuItem.Visible = false;
                     关于ToolStripMenuItem.Visible = false;
@@ -316,7 +316,7 @@ namespace Client
 
             beforedialog = this.ClientSize;
 
-            button1_Click_3(sender, e);
+            StartPolling(sender, e);
 
             
             comboBox_mode.Items.Clear();
