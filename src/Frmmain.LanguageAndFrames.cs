@@ -913,7 +913,7 @@ namespace Client
                     CurSerialPort.Close();
                 }
                 CurSerialPort.PortName = cbxPortNum.Text.Trim();
-                CurSerialPort.BaudRate = int.Parse(cbxBaudRate.Text.ToString());
+                CurSerialPort.BaudRate = int.Parse(cbxBaudRate.Text);
                 CurSerialPort.DataBits = 8;
                 // Enum.Parse needs the combo text to be a Parity member name such as "None" or "Even".
                 // Any other text throws.

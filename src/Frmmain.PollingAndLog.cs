@@ -166,7 +166,7 @@ namespace Client
                 }
                 // Station, start address and count are fixed here; the count is one because the
                 // array has one element.
-                addr = ReadInput_WithLog((byte)254, 1000, Convert.ToUInt16(addr.Length));
+                addr = ReadInput_WithLog(254, 1000, Convert.ToUInt16(addr.Length));
                 // This is true when the result is not empty; an empty result leaves the label
                 // unchanged.
                 if (Convert.ToBoolean(addr.Length) == true)

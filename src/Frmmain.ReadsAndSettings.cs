@@ -339,7 +339,7 @@ namespace Client
                 DataGridViewTextBoxCell cell4 = new DataGridViewTextBoxCell();
                 // aistr supplies the default scale expression per channel and needs at least
                 // textBox_AInum entries.
-                cell4.Value = aistr[i].ToString();
+                cell4.Value = aistr[i];
                 row1.Cells.Add(cell4);
                 dataGridView2_ai.Rows.Add(row1);
                 dataGridView2_ai.Height = dataGridView2_ai.Height + row1.Height;
@@ -400,7 +400,7 @@ namespace Client
                 // floats of two registers each. For 8 outputs this reads 56 registers starting at
                 // logic_addr.
                 UInt16 each = 7;
-                UInt16 DOCount = Convert.ToUInt16(txtDONum.Text.ToString());
+                UInt16 DOCount = Convert.ToUInt16(txtDONum.Text);
                 ushort[] rst = new ushort[each * DOCount];
 
                 byte id = Convert.ToByte(txtaddr.Text);
@@ -441,7 +441,7 @@ namespace Client
                         // The mode index is the low byte of the channel's first register and must
                         // be 0..9 to match the ten entries above. A larger value throws, and the
                         // catch shows the read-failure message.
-                        cell2.Value = list[(rst[i * each] & 0xff) & 0xff];
+                        cell2.Value = list[rst[i * each] & 0xff];
                         row1.Cells.Add(cell2);
 
                         DataGridViewTextBoxCell cell3 = new DataGridViewTextBoxCell();
@@ -592,7 +592,7 @@ namespace Client
                             list.Add("HoldingReg[03]"); list.Add("InputReg[04]") ;
                         }
                         cell3.DataSource = list;
-                        cell3.Value = list[(rst[i * each] & 0xff) & 0xff];
+                        cell3.Value = list[rst[i * each] & 0xff];
                         row1.Cells.Add(cell3);
                         DataGridViewTextBoxCell cell4 = new DataGridViewTextBoxCell();
                         cell4.Value = rst[i * each + 1].ToString();
@@ -811,7 +811,7 @@ namespace Client
             }
             if (data.Length % 2 != 0)
             {
-                tmparp[len] = Convert.ToUInt16((Convert.ToUInt16(0x00) << 8) + data[len * 2]);
+                tmparp[len] = data[len * 2];
             }
             return tmparp;
         }
@@ -843,10 +843,6 @@ namespace Client
                 else if (data[k * 2 + 1] >= 0x30 && data[k * 2 + 1] <= 0x39)
                 {
                     value += data[k * 2 + 1] - 0x30;
-                }
-                else
-                {
-                    value = value;
                 }
 
                 tmparp[k] = Convert.ToByte(value & 0xff);

@@ -226,7 +226,7 @@ namespace Client
 
             //初始化DO和DI
             bool[] dobuff = new bool[32];
-            for (int i = 0; i < (dobuff).Length; i++)
+            for (int i = 0; i < dobuff.Length; i++)
             {
                 dobuff[i] = false;
             }
@@ -240,16 +240,6 @@ namespace Client
             groupBox11.Location = boxlocation;
             groupBox12.Location = boxlocation;
             groupBox8.BringToFront();
-
-            DataGridViewTextBoxColumn column1 = new DataGridViewTextBoxColumn();
-            DataGridViewTextBoxColumn column2 = new DataGridViewTextBoxColumn();
-            DataGridViewTextBoxColumn column3 = new DataGridViewTextBoxColumn();
-            DataGridViewTextBoxColumn column4 = new DataGridViewTextBoxColumn();
-            DataGridViewTextBoxColumn column5 = new DataGridViewTextBoxColumn();
-            DataGridViewImageColumn column6 = new DataGridViewImageColumn();
-
-            DataGridViewTextBoxCell cell = new DataGridViewTextBoxCell();
-            DataGridViewImageCell cell_img = new DataGridViewImageCell();
 
             for (UInt16 i = 0; i < dataGridView1.Columns.Count; i++)
             {
@@ -283,7 +273,7 @@ namespace Client
                 tempRow.Cells.Add(tempCell);
 
                 tempCell = new DataGridViewTextBoxCell();
-                tempCell.Value = aistr[i].ToString();
+                tempCell.Value = aistr[i];
                 tempRow.Cells.Add(tempCell);
 
                 dataGridView2_ai.Rows.Add(tempRow);
@@ -355,7 +345,7 @@ namespace Client
                 //2获取波特率
                 try
                 {
-                    CurSerialPort.BaudRate = int.Parse(cbxBaudRate.Text.ToString());
+                    CurSerialPort.BaudRate = int.Parse(cbxBaudRate.Text);
                 }
                 catch (Exception)
                 {
@@ -388,9 +378,9 @@ namespace Client
                     CurSerialPort.Open();
                 }
                 //5设置基本属性
-                master.Transport.ReadTimeout = Convert.ToUInt16(label28_timeout.Text);;
+                master.Transport.ReadTimeout = Convert.ToUInt16(label28_timeout.Text);
                 master.Transport.Retries = 0;
-                master.Transport.WriteTimeout = Convert.ToUInt16(label28_timeout.Text);;
+                master.Transport.WriteTimeout = Convert.ToUInt16(label28_timeout.Text);
                 comboBox_model_SelectedIndexChanged(sender, e);
                 // Settings are saved only once the port has opened.
                 WriteJsonParam();
@@ -638,7 +628,7 @@ namespace Client
                 // One function-15 write clears coils 0 to txtDONum-1 at once. doval is then
                 // replaced by this array, so its length follows txtDONum.
                 bool[] coilData = new bool[Convert.ToInt16(txtDONum.Text)];
-                for (int i = 0; i < (coilData).Length; i++)
+                for (int i = 0; i < coilData.Length; i++)
                 {
                     coilData[i] = false;
                 }
