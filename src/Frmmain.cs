@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Deployment.Application;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
@@ -19,14 +18,10 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Forms.VisualStyles;
 using System.Runtime.CompilerServices;
 using System.Runtime.Hosting;
-using Microsoft.VisualBasic.CompilerServices;
 using System.Data.Common;
 using System.Net.Sockets;
 using Newtonsoft.Json;
-using System.Management.Instrumentation;
 using MSScriptControl;
-using static Client.Frmmain;
-using static System.Net.Mime.MediaTypeNames;
 using System.Runtime.ConstrainedExecution;
 using System.Xml.Linq;
 
