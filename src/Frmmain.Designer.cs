@@ -302,7 +302,7 @@ namespace Client
             this.button_bound = Put(this.groupBox12, new Button(), "button_bound", "写入", 300, 203, 80, 25);
             this.button25 = Put(this.groupBox12, new Button(), "button25", "读取", 20, 250, 110, 30);
             this.button26 = Put(this.groupBox12, new Button(), "button26", "写入", 140, 250, 110, 30);
-            this.button_setupi.Click += new System.EventHandler(this.button2_Click_2);
+            this.button_setupi.Click += new System.EventHandler(this.button_setupi_Click);
             this.button_settout.Click += new System.EventHandler(this.button_settout_Click);
             this.button_bound.Click += new System.EventHandler(this.button_bound_Click);
             this.button25.Click += new System.EventHandler(this.button25_Click);
@@ -352,7 +352,7 @@ namespace Client
             this.dataGridView1.Columns.AddRange(new DataGridViewColumn[] { this.Column5, this.Column6, this.Column7, this.Column8, this.Column9 });
             this.button_readslave = Put(this.groupBox10, new Button(), "button_readslave", "读取节点", 6, 428, 110, 30);
             this.button_writeslave = Put(this.groupBox10, new Button(), "button_writeslave", "写入节点", 126, 428, 110, 30);
-            this.button_readslave.Click += new System.EventHandler(this.button2_Click_1);
+            this.button_readslave.Click += new System.EventHandler(this.button_readslave_Click);
             this.button_writeslave.Click += new System.EventHandler(this.button_writeslave_Click);
 
             //通讯日志

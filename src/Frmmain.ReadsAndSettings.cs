@@ -540,7 +540,7 @@ namespace Client
             { MessageBox.Show(ex.Message); }
         }
 
-        private void button2_Click_1(object sender, EventArgs e)
+        private void button_readslave_Click(object sender, EventArgs e)
         {
             //从机节点列表
             if (!CurSerialPort.IsOpen)
@@ -657,7 +657,7 @@ namespace Client
             { MessageBox.Show(ex.Message); }
         }
 
-        private void button2_Click_2(object sender, EventArgs e)
+        private void button_setupi_Click(object sender, EventArgs e)
         {
             try
             {
